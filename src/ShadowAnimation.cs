@@ -37,6 +37,7 @@ public class ShadowAnimation : MonoBehaviour
 
         Color c = baseColor;
         c.a *= Mathf.Lerp(1f, 0.5f, heightProgress);
+        target.color = c;
 
         // The shadow shrinks to 75% at full height; 0.5 progress gives 87.5%.
         target.transform.localScale = baseScale * Mathf.Lerp(1f, 0.75f, heightProgress);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using FMODUnity;
 using UnityEngine;
-using EasyButtons;
 
 /// <summary>
 /// Physics-driven block that moves a cell per input on the beat and joins same-colour neighbours so
