@@ -29,7 +29,8 @@ public class BeatManager : PrefabSingleton<BeatManager>
         float distLow = Mathf.Abs((beatLow + beatOffset) * beatDuration - timelinePosition);
         float distHigh = Mathf.Abs((beatHigh + beatOffset) * beatDuration - timelinePosition);
 
-        if (distLow < distHigh)
+        // Float rounding splits a halfway tie by a hair, so a tenth of a millisecond counts as a tie.
+        if (distLow < distHigh - 0.1f)
         {
             beat = beatLow;
             beatDist = distLow;

@@ -17,6 +17,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static bool building;
+        static bool inFrame;
         internal static SceneData loadingScene;
         internal static int frame;
         internal static double scaledMs;
@@ -24,10 +25,14 @@ namespace UnityEngine
 
         internal static SceneData NewObjectScene => loadingScene ?? SceneManager.ActiveData;
 
+        /// <summary>The frame running, or between frames the next one, as the host's input belongs to it.</summary>
+        internal static int CurrentFrame => inFrame ? frame : frame + 1;
+
         /// <summary>One frame of 0.02 s with one fixed step.</summary>
         public static void Step()
         {
             frame++;
+            inFrame = true;
             scaledMs += 20 * Time.timeScale;
             unscaledMs += 20;
             foreach (MonoBehaviour b in Behaviours())
@@ -51,6 +56,7 @@ namespace UnityEngine
             Resume(c => c.wait is WaitForEndOfFrame);
             SceneManager.RunPending();
             Input.EndFrame();
+            inFrame = false;
         }
 
         /// <summary>Forgets every object and all engine state, without messages, for a fresh start.</summary>
@@ -355,6 +361,9 @@ namespace UnityEngine
     {
         /// <summary>The host ships no resources, so no path is found.</summary>
         public static Object Load(string path, Type type) => null;
+
+        /// <summary>Every live component of a type, on active and inactive objects.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.components.OfType<T>().ToArray();
     }
 
     public static class LayerMask

@@ -122,7 +122,8 @@ namespace UnityEngine
             this.name = name;
             sceneData = Engine.NewObjectScene;
             Engine.objects.Add(this);
-            transform = (Transform)AddComponent(typeof(Transform));
+            transform = new Transform();
+            Attach(transform);
         }
 
         public GameObject(string name, params Type[] components) : this(name)
@@ -202,6 +203,11 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return components.OfType<T>().FirstOrDefault();
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.OfType<T>().ToArray();
         }
 
         public bool TryGetComponent<T>(out T component)
@@ -376,7 +382,7 @@ namespace UnityEngine
 
         internal void Advance()
         {
-            frame = Engine.frame;
+            frame = Engine.CurrentFrame;
             if (!routine.MoveNext())
             {
                 Engine.coroutines.Remove(this);

@@ -114,7 +114,7 @@ namespace UnityEngine.SceneManagement
 
         static Operation Queue(string sceneName, bool load, LoadSceneMode mode, int delay)
         {
-            Operation op = new Operation { name = sceneName, load = load, mode = mode, due = Engine.frame + delay };
+            Operation op = new Operation { name = sceneName, load = load, mode = mode, due = Engine.CurrentFrame + delay };
             if (load && !builds.ContainsKey(sceneName))
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
