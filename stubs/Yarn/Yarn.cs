@@ -1,7 +1,8 @@
 // Stand-in for Yarn Spinner for Unity (Yarn.Unity): a plain stand-in so that the game's scripts run
-// here. A runner holds its script text and runs a node at once: each text line is printed through
-// the line provider, each <<command>> calls its handler.
+// here. A runner holds its script text and runs a node: each text line is printed through the line
+// provider and shown for one frame, each <<command>> calls its handler.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -42,6 +43,11 @@ namespace Yarn.Unity
                 Debug.LogError("No node named " + startNode + " has been loaded.");
                 return;
             }
+            StartCoroutine(RunLines(body));
+        }
+
+        IEnumerator RunLines(string[] body)
+        {
             foreach (string raw in body)
             {
                 string line = raw.Trim();
@@ -60,6 +66,7 @@ namespace Yarn.Unity
                 else if (line.Length > 0 && !line.StartsWith("//"))
                 {
                     Debug.Log(lineProvider ? lineProvider.Localize(line) : line);
+                    yield return null;
                 }
             }
         }
