@@ -262,7 +262,6 @@ namespace UnityEngine
         public static float deltaTime => 0.02f * timeScale;
         public static float fixedDeltaTime => 0.02f;
         public static float time => (float)(Engine.scaledMs / 1000);
-        public static float unscaledTime => (float)(Engine.unscaledMs / 1000);
     }
 
     public enum KeyCode
@@ -279,7 +278,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; internal set; }
 
         public static void Press(KeyCode key)
         {

@@ -126,19 +126,9 @@ namespace UnityEngine
             Attach(transform);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         public bool activeSelf => active;
 
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public Scene scene => new Scene(transform.root.gameObject.sceneData);
 
         public void SetActive(bool value)
         {
@@ -221,16 +211,6 @@ namespace UnityEngine
             return tag == value;
         }
 
-        public void SendMessage(string methodName)
-        {
-            Engine.SendMessage(this, methodName, false, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Engine.SendMessage(this, methodName, true, value);
-        }
-
         /// <summary>Active objects only, as in Unity.</summary>
         public static GameObject Find(string name)
         {
@@ -264,11 +244,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
-        public string tag
-        {
-            get => gameObject.tag;
-            set => gameObject.tag = value;
-        }
+        public string tag => gameObject.tag;
 
         public bool CompareTag(string value)
         {
