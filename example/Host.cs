@@ -167,7 +167,7 @@ public static class Host
         {
             return;
         }
-        Console.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : "inactive") + ", position " + go.transform.position);
+        Console.WriteLine(go.name + ": " + (go.activeSelf ? "active" : "inactive") + (go.activeSelf && !go.activeInHierarchy ? " (parent inactive)" : "") + ", position " + go.transform.position + ", scale " + go.transform.localScale);
         foreach (Component c in go.GetComponents<Component>())
         {
             var fields = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
@@ -190,6 +190,8 @@ public static class Host
                 return o ? o.name : "null";
             case float f:
                 return f.ToString("0.###", CultureInfo.InvariantCulture);
+            case string text when text.Length > 60:
+                return text.Substring(0, 57).Replace("\n", " ") + "...";
             case IDictionary d:
                 return "{" + string.Join(", ", d.Keys.Cast<object>().Select(k => k + "=" + Show(d[k]))) + "}";
             case IEnumerable e when !(value is string):

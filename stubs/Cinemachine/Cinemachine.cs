@@ -7,6 +7,11 @@ namespace Cinemachine
     public struct LensSettings
     {
         public float OrthographicSize;
+
+        public override string ToString()
+        {
+            return "OrthographicSize=" + OrthographicSize.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 
     public class CinemachineVirtualCamera : MonoBehaviour

@@ -28,8 +28,7 @@ namespace FMOD.Studio
         public void start()
         {
             startedMs = Engine.unscaledMs;
-            string values = string.Join(", ", parameters.Select(p => p.Key + "=" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
-            Console.WriteLine("sound: " + path + (values.Length > 0 ? " (" + values + ")" : ""));
+            Console.WriteLine("sound: " + this);
         }
 
         /// <summary>Playing from start until the event's length has passed; an event without one plays on.</summary>
@@ -60,9 +59,11 @@ namespace FMOD.Studio
             return parameters.TryGetValue(name, out object value) ? value : null;
         }
 
+        /// <summary>The path, with the parameters set on it.</summary>
         public override string ToString()
         {
-            return path;
+            string values = string.Join(", ", parameters.Select(p => p.Key + "=" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+            return path + (values.Length > 0 ? " (" + values + ")" : "");
         }
     }
 
@@ -117,7 +118,8 @@ namespace FMODUnity
     public class StudioEventEmitter : MonoBehaviour
     {
         public string EventPath;
-        EventInstance instance;
+        [SerializeField]
+        private EventInstance instance;
 
         public EventInstance EventInstance => instance;
 
