@@ -74,8 +74,17 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private bool m_IsOn;
+        [SerializeField]
+        private ToggleGroup m_Group;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
+        public ToggleGroup group
+        {
+            get => m_Group;
+            set => m_Group = value;
+        }
+
+        /// <summary>Turning on a toggle of a group turns the group's other toggles off.</summary>
         public bool isOn
         {
             get => m_IsOn;
@@ -84,8 +93,23 @@ namespace UnityEngine.UI
                 if (m_IsOn != value)
                 {
                     m_IsOn = value;
+                    if (value && m_Group != null)
+                    {
+                        m_Group.NotifyToggleOn(this);
+                    }
                     onValueChanged.Invoke(value);
                 }
+            }
+        }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in Engine.components.OfType<Toggle>().Where(t => t.group == this && t != toggle).ToList())
+            {
+                other.isOn = false;
             }
         }
     }
