@@ -51,11 +51,16 @@ public static class Host
     }
 
     /// <summary>
-    /// Starts the game at a scene, as the player does.
+    /// Starts the game at a scene, as the player does, with the saved values kept in prefsFile when
+    /// one is given (in memory otherwise).
     /// </summary>
-    public static void Open(string scene)
+    public static void Open(string scene, string prefsFile = null)
     {
         Setup();
+        if (prefsFile != null)
+        {
+            PlayerPrefs.Open(prefsFile);
+        }
         SceneManager.LoadScene(scene);
         Engine.Step();
     }

@@ -3,6 +3,8 @@
 // scripts run here. The host builds scenes, presses keys and calls Engine.Step() once a frame.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -75,7 +77,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             Input.EndFrame();
             Input.held.Clear();
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Reset();
             Random.InitState(0);
             Physics.Reset();
             SceneManager.Reset();
@@ -339,16 +341,47 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Saved values, kept in memory.</summary>
+    /// <summary>
+    /// Saved values, kept in memory, and in a file once the host opens one: a line a key, "key, type,
+    /// value" separated by tabs.
+    /// </summary>
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static string file;
 
         public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetInt(string key, int value) => values[key] = value;
-        public static void DeleteAll() => values.Clear();
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static void SetInt(string key, int value) => Set(key, value);
+
+        /// <summary>Reads the values saved in this file, and saves every change to it from now on.</summary>
+        public static void Open(string path)
+        {
+            file = path;
+            values.Clear();
+            foreach (string[] line in File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Split('\t')) : Enumerable.Empty<string[]>())
+            {
+                values[line[0]] = line[1] == "float" ? (object)float.Parse(line[2], CultureInfo.InvariantCulture) : int.Parse(line[2], CultureInfo.InvariantCulture);
+            }
+        }
+
+        static void Set(string key, object value)
+        {
+            values[key] = value;
+            if (file != null)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+                File.WriteAllLines(file, values.Select(p => p.Key + "\t" + (p.Value is float ? "float" : "int") + "\t" + ((IFormattable)p.Value).ToString(null, CultureInfo.InvariantCulture)));
+            }
+        }
+
+        /// <summary>Forgets the values and the file, for a fresh start.</summary>
+        internal static void Reset()
+        {
+            values.Clear();
+            file = null;
+        }
     }
 
     public static class Application
