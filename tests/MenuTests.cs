@@ -55,6 +55,10 @@ public class MenuTests : Play
         Assert.DoesNotContain("Footsteps", Run("set SFX 0.4"));
         Assert.Equal(0.4f, Volume("bus:/SFX"));
         Assert.Contains("locale: es", Run("toggle Spanish"));
+        Assert.False(Get<UnityEngine.UI.Toggle>("English").isOn);
+        Assert.Contains("locale: en", Run("toggle English"));
+        Assert.False(Get<UnityEngine.UI.Toggle>("Spanish").isOn);
+        Run("toggle Spanish");
 
         Assert.Contains("scene unloaded: Settings", Run("click Apply", "x1"));
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("MusicVolume"));
@@ -133,7 +137,14 @@ public class MenuTests : Play
         Assert.Same(manager, GameManager.Instance);
         Assert.Same(scenes, SceneController.Instance);
         Assert.Same(beats, BeatManager.Instance);
-        foreach (System.Type type in new[] { typeof(GameManager), typeof(SceneController), typeof(InputControl), typeof(Player), typeof(ManagerTemplate), typeof(MusicParamTest) })
+
+        // The player and the input are not kept across loads, so their guards are for a second copy.
+        GameObject player = Object.Instantiate(Host.Find("Player"));
+        GameObject input = Object.Instantiate(Host.Find("InputControl"));
+        Run("x1");
+        Assert.False(player);
+        Assert.False(input);
+        foreach (System.Type type in new[] { typeof(GameManager), typeof(SceneController), typeof(InputControl), typeof(Player), typeof(ManagerTemplate) })
         {
             Assert.Single(Object.FindObjectsOfType(type));
         }

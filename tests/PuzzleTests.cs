@@ -11,12 +11,12 @@ public class PuzzleTests : Play
     Player Player => Get<Player>("Player");
 
     /// <summary>
-    /// Waits until the next frame falls within 30 ms of a beat of the music's timeline.
+    /// Waits until the next frame falls within 30 ms of a beat of the music's timeline, for a beat at most.
     /// </summary>
     void WaitForBeat()
     {
         float beat = BeatManager.Instance.BeatDuration;
-        while (true)
+        for (int frame = 0; frame * 20 <= beat; frame++)
         {
             float next = (BeatManager.Instance.TimelinePosition + 20) % beat;
             if (next < 30 || beat - next < 30)
@@ -25,6 +25,7 @@ public class PuzzleTests : Play
             }
             Run("x1");
         }
+        Assert.Fail("no beat within a beat's time: the timeline stalls");
     }
 
     /// <summary>
@@ -42,6 +43,24 @@ public class PuzzleTests : Play
         Open("Game");
         Run("x2", "Space", "D x26");
         Assert.Equal(1f, Position("Player").x, 3);
+    }
+
+    [Fact]
+    public void SpaceTakesTheNearestTriggerThePlayerStandsIn()
+    {
+        Open("Game");
+        Run("D x76", "W x66", "x80", "S x66", "D x148", "W x60");
+        Assert.Equal(8.96f, Position("Player").x, 3);
+        Assert.Contains("Flute Out", Run("Space"));
+        Run("Space", "x40", "D x3");
+        Assert.Equal(9.04f, Position("Player").x, 3);
+        Assert.DoesNotContain("Flute Out", Run("Space", "D x20"));
+        Assert.Equal(9.08f, Position("Player").x, 3);
+
+        // Out of both triggers, Space takes neither: no block, and no hold on walking.
+        Run("x40", "S x40");
+        Assert.DoesNotContain("Flute Out", Run("Space", "D x26"));
+        Assert.Equal(10.08f, Position("Player").x, 3);
     }
 
     [Fact]
