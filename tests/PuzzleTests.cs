@@ -29,12 +29,13 @@ public class PuzzleTests : Play
     }
 
     /// <summary>
-    /// Walks into the flute's unlock area, then up to the first blue block.
+    /// Walks into the flute's unlock area, then east for eastFrames (to the first blue block by
+    /// default) and up to the blocks.
     /// </summary>
-    string UnlockFluteAndGoToBlock()
+    string UnlockFluteAndGoToBlock(int eastFrames = 76)
     {
         Open("Game");
-        return Run("D x76", "W x66", "x80", "S x66", "D x76", "W x60");
+        return Run("D x76", "W x66", "x80", "S x66", "D x" + eastFrames, "W x60");
     }
 
     [Fact]
@@ -48,8 +49,7 @@ public class PuzzleTests : Play
     [Fact]
     public void SpaceTakesTheNearestTriggerThePlayerStandsIn()
     {
-        Open("Game");
-        Run("D x76", "W x66", "x80", "S x66", "D x148", "W x60");
+        UnlockFluteAndGoToBlock(148);
         Assert.Equal(8.96f, Position("Player").x, 3);
         Assert.Contains("Flute Out", Run("Space"));
         Run("Space", "x40", "D x3");

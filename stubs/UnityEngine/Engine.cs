@@ -371,7 +371,7 @@ namespace UnityEngine
             values[key] = value;
             if (file != null)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
                 File.WriteAllLines(file, values.Select(p => p.Key + "\t" + (p.Value is float ? "float" : "int") + "\t" + ((IFormattable)p.Value).ToString(null, CultureInfo.InvariantCulture)));
             }
         }
