@@ -262,7 +262,11 @@ public class TetrominoController : MonoBehaviour, IRewindObserver
 
         var canMove = true;
 
-        // Checks the group found on the previous EnableControl or TryMove.
+        // Group is rebuilt before the check so joins made since the last move are checked and
+        // move too.
+        connectedBlocks.Clear();
+        GetConnectedBlocks(ref connectedBlocks);
+
         foreach (var block in connectedBlocks)
         {
             canMove = block.CanMove(dirIndex, player.CharacterController.gameObject);
@@ -273,9 +277,6 @@ public class TetrominoController : MonoBehaviour, IRewindObserver
         if (canMove)
         {
             var onBeat = CheckOnBeat();
-            // Group is rebuilt after the check so joins made since then move too.
-            connectedBlocks.Clear();
-            GetConnectedBlocks(ref connectedBlocks);
 
             foreach (var block in connectedBlocks)
             {

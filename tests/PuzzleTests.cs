@@ -154,6 +154,27 @@ public class PuzzleTests : Play
     }
 
     [Fact]
+    public void ABlockJoinedSinceTheLastMoveIsCheckedBeforeTheGroupMoves()
+    {
+        // The second blue block goes next to the orange one; the first then joins it by a move.
+        UnlockFluteAndGoToBlock(148);
+        Run("Space");
+        WaitForBeat();
+        Run("D", "x30", "Space", "x30", "A x100", "Space");
+        WaitForBeat();
+        Run("D", "x30");
+        WaitForBeat();
+        Run("D", "x30");
+        Assert.Equal(8f, Position("BlueBlock1").x);
+        Assert.Equal(9f, Position("BlueBlock2").x);
+        Assert.NotNull(Field<TetrominoController[]>(Get<TetrominoController>("BlueBlock1"), "connections")[3]);
+
+        WaitForBeat();
+        Assert.DoesNotContain("Flute", Run("D", "x30"));
+        Assert.Equal(9f, Position("BlueBlock2").x);
+    }
+
+    [Fact]
     public void RewindReturnsThePlayerAndEveryBlockButKeepsUnlocks()
     {
         UnlockFluteAndGoToBlock();
