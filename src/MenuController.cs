@@ -38,7 +38,6 @@ public class MenuController : MonoBehaviour
     }
     public void LoadScene()
     {
-        SceneManager.LoadScene(sceneGame);
         buttonsContainer.SetActive(false);
         loadGameSliderContainer.SetActive(true);
         StartCoroutine(LoadingGame());
@@ -46,7 +45,7 @@ public class MenuController : MonoBehaviour
 
     IEnumerator LoadingGame()
     {
-        AsyncOperation loadGame = SceneManager.LoadSceneAsync("Game");
+        AsyncOperation loadGame = SceneManager.LoadSceneAsync(sceneGame);
 
         // The slider follows the load progress (0 to 1) once per frame until loading completes.
         while(loadGame.progress < 1)

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using FMODUnity;
 using TMPro;
 using UnityEngine;
@@ -37,7 +38,7 @@ public class MenuTests : Play
         Get<UnityEngine.UI.Button>("Play").onClick.Invoke();
         Assert.False(Host.Find("Buttons").activeSelf);
         Assert.True(Host.Find("Loading").activeSelf);
-        Assert.Contains("scene loaded: Game", Run("x2"));
+        Assert.Single(Regex.Matches(Run("x5"), "scene loaded: Game"));
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
     }
 
