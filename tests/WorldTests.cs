@@ -81,6 +81,17 @@ public class WorldTests : Play
     }
 
     [Fact]
+    public void AnAreaThatStartsBeforeItsSceneHasLoadedHidesItOnceLoadedAndShowsItAfter()
+    {
+        Open("Menu");
+        AreaBounds area = new GameObject("Area3").AddComponent<AreaBounds>();
+        Run("x2");
+        Assert.False(Shown("Area3 Props"));
+        area.Show();
+        Assert.True(Shown("Area3 Props"));
+    }
+
+    [Fact]
     public void PathBlockersHoldThePlayerOnThePathUntilItLeaves()
     {
         Open("Game");

@@ -2,6 +2,7 @@
 // PlayerPrefs, Application, Resources, LayerMask, attributes): a plain stand-in so that the game's
 // scripts run here. The host builds scenes, presses keys and calls Engine.Step() once a frame.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -230,7 +231,11 @@ namespace UnityEngine
             }
             try
             {
-                method.Invoke(c, method.GetParameters().Length == 0 ? null : new[] { hasArg ? arg : null });
+                // A message that returns an IEnumerator, such as Start, runs as a coroutine.
+                if (method.Invoke(c, method.GetParameters().Length == 0 ? null : new[] { hasArg ? arg : null }) is IEnumerator routine)
+                {
+                    ((MonoBehaviour)c).StartCoroutine(routine);
+                }
             }
             catch (TargetInvocationException e)
             {

@@ -24,6 +24,8 @@ namespace UnityEngine.SceneManagement
 
         public string name => data?.name;
 
+        public bool isLoaded => SceneManager.loaded.Contains(data);
+
         public GameObject[] GetRootGameObjects()
         {
             SceneData d = data;
@@ -60,7 +62,7 @@ namespace UnityEngine.SceneManagement
         }
 
         static readonly Dictionary<string, Action> builds = new Dictionary<string, Action>();
-        static readonly List<SceneData> loaded = new List<SceneData>();
+        internal static readonly List<SceneData> loaded = new List<SceneData>();
         static readonly List<Operation> operations = new List<Operation>();
         internal static SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
         internal static SceneData ActiveData;
