@@ -55,6 +55,10 @@ public class AudioSettings : MonoBehaviour
         Music.setVolume(MusicVolume);
         SFX.setVolume(SFXVolume);
     }
+    private void OnDestroy()
+    {
+        SFXVolumeTestEvent.release();
+    }
     public void MusicVolumeLevel(float newMusicVolume)
     {
         MusicVolume = newMusicVolume;

@@ -19,6 +19,7 @@ namespace FMOD.Studio
         readonly string path;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         double startedMs = -1;
+        bool released;
 
         internal EventInstance(string path)
         {
@@ -27,8 +28,18 @@ namespace FMOD.Studio
 
         public void start()
         {
+            if (released)
+            {
+                return;
+            }
             startedMs = Engine.unscaledMs;
             Console.WriteLine("sound: " + this);
+        }
+
+        /// <summary>The instance goes once it has stopped: a later start plays nothing.</summary>
+        public void release()
+        {
+            released = true;
         }
 
         /// <summary>Playing from start until the event's length has passed; an event without one plays on.</summary>
