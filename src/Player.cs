@@ -42,7 +42,7 @@ public class Player : MonoBehaviour, IRewindObserver
     /// <summary>
     /// Drives which branch of Update and FixedUpdate runs.
     /// </summary>
-    private Player.ControlMode currentControlMode = Player.ControlMode.Walking;
+    private ControlMode currentControlMode = ControlMode.Walking;
 
     [SerializeField]
     private Events.GameEvent controllingTetrominoActivateEvent;
