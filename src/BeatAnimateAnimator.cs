@@ -98,7 +98,7 @@ public class BeatAnimateAnimator : MonoBehaviour
     {
         BeatManager.Instance.GetClosestBeat(beatMultiplier, beatOffset, out int closestBeat, out float beatDistance);
 
-        float beatDuration = 60000 / BeatManager.Instance.BPM;
+        float beatDuration = BeatManager.Instance.BeatDuration;
 
         if (beatDistance < beatDuration * beatMultiplier / 2f)
         {
