@@ -25,18 +25,17 @@ public class PlayerAnimationEvents : MonoBehaviour
 
     public void SoundInstrumentHarp()
     {
-        // Indices follow Player.Instruments: Flute 0, Harp 1, Sax 2.
-        instrumentFX[1].Play();
+        instrumentFX[(int)Player.Instruments.Harp].Play();
     }
 
     public void SoundInstrumentFlute()
     {
-        instrumentFX[0].Play();
+        instrumentFX[(int)Player.Instruments.Flute].Play();
     }
 
     public void SoundInstrumentSax()
     {
-        instrumentFX[2].Play();
+        instrumentFX[(int)Player.Instruments.Sax].Play();
     }
 
     public void SoundFanfare()
