@@ -62,9 +62,9 @@ public class ContiguousPathController : MonoBehaviour
     private bool useEntryBlock = false;
 
     /// <summary>
-    /// Evaluates to 6 (integer math: 12/2). OverlapBoxNonAlloc drops hits beyond this length.
+    /// OverlapBoxNonAlloc drops hits beyond this length.
     /// </summary>
-    private Collider[] colliderBuffer = new Collider[4 * 3/2];
+    private Collider[] colliderBuffer = new Collider[6];
 
     private WaitForFixedUpdate waitForFixedUpdate = new WaitForFixedUpdate();
 
