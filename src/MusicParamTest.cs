@@ -44,7 +44,7 @@ public class MusicParamTest : MonoBehaviour
         if (Input.GetKeyDown (KeyCode.F1))
         {
             // F1 steps 0..6 and wraps back to 0.
-            puzzlesCompleted = (puzzlesCompleted + 1)%(7);
+            puzzlesCompleted = (puzzlesCompleted + 1) % 7;
         }
         
         if (Input.GetKeyDown (KeyCode.F2))
