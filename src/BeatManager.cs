@@ -24,8 +24,8 @@ public class BeatManager : PrefabSingleton<BeatManager>
         int timelinePosition = (int)(BeatManager.Instance.TimelinePosition * tempoMultiplier);
         float beatDuration = BeatDuration;
 
-        int beatLow = Mathf.FloorToInt(1f * timelinePosition / beatDuration - beatOffset);
-        int beatHigh = Mathf.CeilToInt(1f * timelinePosition / beatDuration - beatOffset);
+        int beatLow = Mathf.FloorToInt(timelinePosition / beatDuration - beatOffset);
+        int beatHigh = Mathf.CeilToInt(timelinePosition / beatDuration - beatOffset);
         float distLow = Mathf.Abs((beatLow + beatOffset) * beatDuration - timelinePosition);
         float distHigh = Mathf.Abs((beatHigh + beatOffset) * beatDuration - timelinePosition);
 
